@@ -357,7 +357,7 @@ namespace ElriVel
             }));
 
             //csv向けのバッファへの格納
-            string[] listBuf = time.Split("  ");
+            string[] listBuf = time.Split(new[] { "  " }, StringSplitOptions.None);
             // Completes the row, e.g. "v,m,[u]" becomes "v,m,[u],date,time,name,USB".
             csvBuffer[latestCsvBufferPoint] += "," + listBuf[0] + "," + listBuf[1] + "," + deviceName + "," + conMode;
             latestCsvBufferPoint++;
@@ -453,7 +453,7 @@ namespace ElriVel
         {
             textBoxLog.Clear();                 //テキスト表示欄のクリア
             // Null slots are what the save loop skips.
-            Array.Clear(csvBuffer);         //バッファをクリア
+            Array.Clear(csvBuffer, 0, csvBuffer.Length);         //バッファをクリア
             latestCsvBufferPoint = 0;       //csvバッファのポインタをリセット
         }
 
@@ -703,7 +703,7 @@ namespace ElriVel
                     // already shown. Fields containing commas shift the columns.
                     for (int i = 1; i < loadStringList.Length; i++)      //見出し行以降を1行ずつ表示
                     {
-                        var strList = loadStringList[i].Split(",");
+                        var strList = loadStringList[i].Split(',');
 
                         string loadString;
                         // Empty mode and unit mark a row stored from unparsed data, as written by
