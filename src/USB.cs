@@ -77,7 +77,7 @@ namespace ElriVel
             byte[] input = new byte[64];
             while (connectedFlag == true)
             {
-                int n;
+                int n = 0;
                 try
                 {
                     n = sp.Read(input, 0, input.Length);
@@ -86,9 +86,11 @@ namespace ElriVel
                 {
                     continue;
                 }
-                catch (Exception)
+                catch (Exception) { }
+                // A failed read, or 0 bytes, which Mono returns once the device is unplugged.
+                // The loop ends and Form1 shows USB通信失敗.
+                if (n == 0)
                 {
-                    // The device was unplugged. The loop ends and Form1 shows USB通信失敗.
                     if (connectedFlag == true)
                     {
                         USBEventArgs usb = new USBEventArgs();
