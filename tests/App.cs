@@ -1,23 +1,41 @@
+using System.Collections.Concurrent;
 using System.Reflection;
 using ElriVel;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Starts the program through Program.Main on a UI thread of its own and acts on its main form as
-/// a user would: clicks, selections and answers to the dialogs it opens.
+/// Starts the program through Program.Main and acts on its main form as a user would: clicks,
+/// selections and answers to the dialogs it opens. Every start runs on one UI thread, as Mono's
+/// WindowsFormsSynchronizationContext posts to the first thread that used it.
 /// </summary>
 sealed class App : IDisposable
 {
+    static readonly BlockingCollection<Action> starts = new BlockingCollection<Action>();
+    static readonly Thread ui = StartUiThread();
     public readonly Form1 Form;
-    readonly Thread ui;
+    readonly ManualResetEventSlim ended = new ManualResetEventSlim();
+
+    static Thread StartUiThread()
+    {
+        Thread thread = new Thread(() => { foreach (Action start in starts.GetConsumingEnumerable()) { start(); } }) { IsBackground = true };
+        thread.SetApartmentState(ApartmentState.STA);
+        thread.Start();
+        return thread;
+    }
 
     public App()
     {
-        ui = new Thread(() => typeof(Form1).Assembly.EntryPoint.Invoke(null, null));
-        ui.SetApartmentState(ApartmentState.STA);
-        ui.Start();
-        Form = (Form1)Wait(() => Application.OpenForms.OfType<Form1>().FirstOrDefault(f => f.Visible), "the main window");
+        starts.Add(() =>
+        {
+            try { typeof(Form1).Assembly.EntryPoint.Invoke(null, null); }
+            finally { ended.Set(); }
+        });
+        Form = (Form1)Wait(() =>
+        {
+            try { return Application.OpenForms.OfType<Form1>().FirstOrDefault(f => f.Visible); }
+            catch (InvalidOperationException) { return null; }     //UIスレッドがフォームを追加中
+        }, "the main window");
     }
 
     public T Do<T>(Func<T> action) => (T)Form.Invoke(action);
@@ -72,7 +90,7 @@ sealed class App : IDisposable
     /// <summary>Waits for the dialog with this caption, reads what it shows, closes it as its OK button would and returns the text.</summary>
     public string Dialog(string caption)
     {
-        Form dialog = Wait(() => Do(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == caption && f.Visible)), "dialog " + caption);
+        Form dialog = Shown(caption);
         return Do(() =>
         {
             FieldInfo message = dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -85,13 +103,24 @@ sealed class App : IDisposable
     /// <summary>Answers the open file dialog with this path, as typing it and pressing Open would.</summary>
     public void OpenFile(string path)
     {
-        Form dialog = Wait(() => Do(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Open" && f.Visible)), "the file dialog");
+        Form dialog = Shown("Open");
         Do(() =>
         {
             Control[] all = Descendants(dialog).ToArray();
             all.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
             all.OfType<Button>().First(b => b.Text == "Open").PerformClick();
         });
+    }
+
+    /// <summary>
+    /// Waits for the dialog with this caption. Mono handles messages while it maps a dialog's
+    /// window, before its modal loop runs, and a close handled then is lost; so it waits a moment.
+    /// </summary>
+    Form Shown(string caption)
+    {
+        Form dialog = Wait(() => Do(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == caption && f.Visible)), "dialog " + caption);
+        Thread.Sleep(300);
+        return dialog;
     }
 
     public void WaitUntil(Func<bool> condition, string what)
@@ -126,6 +155,6 @@ sealed class App : IDisposable
             Do(() => open.Close());
         }
         Do(() => Form.Close());
-        ui.Join(10000);
+        Assert.True(ended.Wait(10000), "the program did not end");
     }
 }

@@ -10,11 +10,15 @@ using ElriVel.Properties;
 public class UsbTests : IDisposable
 {
     const string Port = "/dev/ttyUSB80";
+    const string SecondPort = "/dev/ttyUSB81";
     readonly List<Process> adapters = new List<Process>();
 
     public void Dispose()
     {
         foreach (Process adapter in adapters.Where(p => !p.HasExited)) { adapter.Kill(); adapter.WaitForExit(); }
+        //Kill は socat にリンクを消させないので、ここで消す
+        File.Delete(Port);
+        File.Delete(SecondPort);
     }
 
     Process Plug(string port)
@@ -104,10 +108,10 @@ public class UsbTests : IDisposable
         {
             ComboBox ports = app.Get<ComboBox>("comboBoxComPort");
             app.Do(() => ports.SelectedItem = Port);
-            Plug("/dev/ttyUSB81");
+            Plug(SecondPort);
             app.Do(() => ports.DroppedDown = true);
             app.Do(() => ports.DroppedDown = false);
-            Assert.Contains("/dev/ttyUSB81", app.Do(() => ports.Items.Cast<string>().ToArray()));
+            Assert.Contains(SecondPort, app.Do(() => ports.Items.Cast<string>().ToArray()));
             Assert.Equal(Port, app.Text("comboBoxComPort"));
         }
     }
