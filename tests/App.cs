@@ -16,9 +16,18 @@ sealed class App : IDisposable
     public readonly Form1 Form;
     readonly ManualResetEventSlim ended = new ManualResetEventSlim();
 
+    // A window that lives as long as the UI thread. With it, Mono's message loop ends when the main
+    // form closes (without it a start now and then slept on); it also wakes a loop that sleeps on.
+    static Control waker;
+
     static Thread StartUiThread()
     {
-        Thread thread = new Thread(() => { foreach (Action start in starts.GetConsumingEnumerable()) { start(); } }) { IsBackground = true };
+        Thread thread = new Thread(() =>
+        {
+            waker = new Control();
+            waker.CreateControl();
+            foreach (Action start in starts.GetConsumingEnumerable()) { start(); }
+        }) { IsBackground = true };
         thread.SetApartmentState(ApartmentState.STA);
         thread.Start();
         return thread;
@@ -155,6 +164,10 @@ sealed class App : IDisposable
             Do(() => open.Close());
         }
         Do(() => Form.Close());
-        Assert.True(ended.Wait(10000), "the program did not end");
+        for (int i = 0; i < 50 && !ended.Wait(200); i++)
+        {
+            waker.BeginInvoke(new Action(() => { }));
+        }
+        Assert.True(ended.IsSet, "the program did not end");
     }
 }
