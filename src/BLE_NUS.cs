@@ -111,6 +111,13 @@ namespace ElriVel
             {
                 // BLEAdress must be the decimal form of the 64-bit address, the same form as the
                 // AdvDict keys. A string that is not a number makes Convert.ToUInt64 throw.
+                // A device still held from an earlier attempt that did not connect is released
+                // first, with its subscription.
+                if (BLEDevice != null)
+                {
+                    BLEDevice.ConnectionStatusChanged -= ConnectionStatusChanged;
+                    BLEDevice.Dispose();
+                }
                 BLEDevice = await BluetoothLEDevice.FromBluetoothAddressAsync(Convert.ToUInt64(BLEAdress));
                 if (BLEDevice != null)
                 {
