@@ -208,33 +208,37 @@ namespace ElriVel
         //Bluetooth BLE NUS AdvReceivedイベント発生時の処理
         private void AdvReceived(object sender, NUSEventArgs e)
         {
-            // Raised by BLE_NUS, so list view changes go through Invoke. Devices with an empty
-            // local name are never listed.
-            foreach (KeyValuePair<string, BluetoothLEAdvertisementReceivedEventArgs> kvp in e.AdvDict)
+            // Raised by BLE_NUS on the watcher's thread, so the whole walk runs on the UI thread
+            // through Invoke, in step with resetListViewAdv. Devices with an empty local name are
+            // never listed.
+            this.Invoke(new System.Action(() =>
             {
-                string name = kvp.Value.Advertisement.LocalName;
-                string rssi = kvp.Value.RawSignalStrengthInDBm.ToString();
-                string addr = kvp.Key;
-
-                string[] strarr = { name, rssi, addr };
-
-                if (name != string.Empty)                                                                         //リストビューのソート用処理
+                foreach (KeyValuePair<string, BluetoothLEAdvertisementReceivedEventArgs> kvp in e.AdvDict)
                 {
-                    // A new address is appended to both ListListview and the list view to keep
-                    // their indexes aligned. A known address updates its row's name and RSSI in
-                    // place.
-                    if (ListListview == null || !ListListview.Contains(addr))                                     //リスト新規追加
+                    string name = kvp.Value.Advertisement.LocalName;
+                    string rssi = kvp.Value.RawSignalStrengthInDBm.ToString();
+                    string addr = kvp.Key;
+
+                    string[] strarr = { name, rssi, addr };
+
+                    if (name != string.Empty)                                                                         //リストビューのソート用処理
                     {
-                        ListListview.Add(addr);
-                        Invoke(new Func<ListViewItem>(() => listViewAdvDevices.Items.Add(new ListViewItem(strarr))));   //リストビューへ表示
-                    }
-                    else                                                                                          //リスト情報更新
-                    {
-                        Invoke(new Func<string>(() => listViewAdvDevices.Items[ListListview.IndexOf(addr)].Text = name));                               //リストビューへ表示
-                        Invoke(new Func<string>(() => listViewAdvDevices.Items[ListListview.IndexOf(addr)].SubItems[1].Text = rssi));                    //リストビューへ表示
+                        // A new address is appended to both ListListview and the list view to keep
+                        // their indexes aligned. A known address updates its row's name and RSSI in
+                        // place.
+                        if (ListListview == null || !ListListview.Contains(addr))                                     //リスト新規追加
+                        {
+                            ListListview.Add(addr);
+                            listViewAdvDevices.Items.Add(new ListViewItem(strarr));   //リストビューへ表示
+                        }
+                        else                                                                                          //リスト情報更新
+                        {
+                            listViewAdvDevices.Items[ListListview.IndexOf(addr)].Text = name;                               //リストビューへ表示
+                            listViewAdvDevices.Items[ListListview.IndexOf(addr)].SubItems[1].Text = rssi;                    //リストビューへ表示
+                        }
                     }
                 }
-            }
+            }));
         }
 
         //Bluetooth BLE NUS TxReceivedイベント発生時の処理
