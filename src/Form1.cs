@@ -692,6 +692,7 @@ namespace ElriVel
                 fileToLoad.Multiselect = false;
                 if (fileToLoad.ShowDialog(this) != DialogResult.OK)     //キャンセル時は何もしない
                 {
+                    fileToLoad.Dispose();
                     return;
                 }
                 try
@@ -730,6 +731,7 @@ namespace ElriVel
                 {
                     MessageBox.Show("読み込めない形式のデータ\nまたはファイルです。", "csvデータ読込エラー", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
+                fileToLoad.Dispose();
             }
         }
 
