@@ -6,9 +6,6 @@ using Windows.Devices.Bluetooth;
 using Windows.Devices.Bluetooth.Advertisement;
 using Windows.Devices.Bluetooth.GenericAttributeProfile;
 using Windows.Devices.Enumeration;
-using Windows.Foundation;
-using Windows.ApplicationModel.Core;
-using Windows.UI.Core;
 
 
 
@@ -94,13 +91,13 @@ namespace ElriVel
                     AdvDict[key] = args;
                 }
             }
-            NUSEventArgs k = new NUSEventArgs();
+            NUSEventArgs nus = new NUSEventArgs();
             // This passes the live dictionary itself, so receivers see later updates and
             // clearAdvDict.
-            k.AdvDict = AdvDict;
+            nus.AdvDict = AdvDict;
             // Raised without a null check, so AdvReceived needs a subscriber before scanning
             // starts. The same applies to the other events.
-            AdvReceived(this, k);
+            AdvReceived(this, nus);
         }
 
         public async Task<bool> connectBluetoothLEDevice()
@@ -206,7 +203,7 @@ namespace ElriVel
                         {
                             try
                             {
-                                GattCommunicationStatus status1 = await charTx.WriteClientCharacteristicConfigurationDescriptorAsync(GattClientCharacteristicConfigurationDescriptorValue.None);
+                                await charTx.WriteClientCharacteristicConfigurationDescriptorAsync(GattClientCharacteristicConfigurationDescriptorValue.None);
                             }
                             catch (Exception) { }
                             charTx.ValueChanged -= charTxValueChanged;
@@ -248,7 +245,6 @@ namespace ElriVel
                     if ((gattCharacteristicsResult.Status == GattCommunicationStatus.Success)
                         && (gattCharacteristicsResult.Characteristics.Count > 0))
                     {
-                        charTx = null;
                         // The first characteristic with the TX UUID is used.
                         charTx = gattCharacteristicsResult.Characteristics[0];
                         status = true;
@@ -319,7 +315,7 @@ namespace ElriVel
             {
                 try
                 {
-                    GattCommunicationStatus status1 = await charTx.WriteClientCharacteristicConfigurationDescriptorAsync(GattClientCharacteristicConfigurationDescriptorValue.None);
+                    await charTx.WriteClientCharacteristicConfigurationDescriptorAsync(GattClientCharacteristicConfigurationDescriptorValue.None);
                 }
                 catch{}
                 charTx.ValueChanged -= charTxValueChanged;
@@ -339,8 +335,7 @@ namespace ElriVel
             // after a device was found does nothing.
             if (DeviceWatcher == null)
             {
-                Guid NUS_UUID = Guid.Parse("6e400001-b5a3-f393-e0a9-e50e24dcca9e");
-                DeviceWatcher = DeviceInformation.CreateWatcher(GattDeviceService.GetDeviceSelectorFromUuid(NUS_UUID));
+                DeviceWatcher = DeviceInformation.CreateWatcher(GattDeviceService.GetDeviceSelectorFromUuid(guidNUS));
                 DeviceWatcher.Added += DeviceWatcherAdded;
                 DeviceWatcher.Start();
             }
@@ -348,21 +343,18 @@ namespace ElriVel
 
         private async void DeviceWatcherAdded(DeviceWatcher sender, DeviceInformation args)
         {
-           
+            // This replaces any BLEDevice already held. The watcher stops after the first
+            // device that opens, and devices reported later are ignored.
+            BLEDevice = await BluetoothLEDevice.FromIdAsync(args.Id);
+            if (BLEDevice != null)
             {
-                // This replaces any BLEDevice already held. The watcher stops after the first
-                // device that opens, and devices reported later are ignored.
-                BLEDevice = await BluetoothLEDevice.FromIdAsync(args.Id);
-                if (BLEDevice != null)
-                {
-                    Console.WriteLine("Found Device " + args.Id);
+                Console.WriteLine("Found Device " + args.Id);
 
-                    await getService();
-                    await setCharTx();
+                await getService();
+                await setCharTx();
 
-                    DeviceWatcher.Added -= DeviceWatcherAdded;
-                    DeviceWatcher.Stop();
-                }
+                DeviceWatcher.Added -= DeviceWatcherAdded;
+                DeviceWatcher.Stop();
             }
         }
 
@@ -405,8 +397,7 @@ namespace ElriVel
 
                 if (f == true)
                 {
-                    byte[] data;
-                    data = new byte[N];
+                    byte[] data = new byte[N];
                     for (int i = 0; i < N; i++)
                     {
                         data[i] = buffer.get();

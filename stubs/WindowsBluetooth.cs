@@ -23,10 +23,6 @@ namespace Windows.Foundation
     public delegate void TypedEventHandler<TSender, TResult>(TSender sender, TResult args);
 }
 
-namespace Windows.ApplicationModel.Core { }
-
-namespace Windows.UI.Core { }
-
 namespace Windows.Storage.Streams
 {
     public interface IBuffer { }
