@@ -1,4 +1,3 @@
-using System.IO.Ports;
 using Windows.Devices.Bluetooth;
 using Windows.Devices.Bluetooth.Advertisement;
 
@@ -38,8 +37,8 @@ namespace ElriVel
         {
             InitializeComponent();
 
-            // DoubleBuffered is protected, so it is set by reflection in EnableDoubleBufferng.
-            EnableDoubleBufferng(this.listViewAdvDevices);
+            // DoubleBuffered is protected, so it is set by reflection in EnableDoubleBuffering.
+            EnableDoubleBuffering(this.listViewAdvDevices);
 
             //Bluetooth BLE NUS 機能の初期化作業
             BLE_NUS = new BLE_NUS();
@@ -50,7 +49,7 @@ namespace ElriVel
 
             //USB機能の初期化作業
             USBDevice = new USB();
-            USBDevice.Received += USBReseived;
+            USBDevice.Received += USBReceived;
             USBDevice.connectionStatusChanged += USBconnectionStatusChanged;
             USBDevice.overFlow += USBOverFlow;
         }
@@ -163,8 +162,8 @@ namespace ElriVel
                 if (getServiceState)    //サービスの取得に成功した場合
                 {
                     //使用するキャラクタリスティック(tx)の設定
-                    bool serCharTxState = await BLE_NUS.setCharTx();
-                    if (serCharTxState)    //キャラクタリスティック(tx)の設定に成功した場合
+                    bool setCharTxState = await BLE_NUS.setCharTx();
+                    if (setCharTxState)    //キャラクタリスティック(tx)の設定に成功した場合
                     {
                         return true;    //接続成功の情報を返す
                     }
@@ -244,9 +243,7 @@ namespace ElriVel
         //Bluetooth BLE NUS TxReceivedイベント発生時の処理
         private void TxReceived(object sender, NUSEventArgs e)
         {
-            byte[] senddata = e.Data;
-            string dataRecievedTime = e.Time;
-            DisplayData(senddata, dataRecievedTime);
+            DisplayData(e.Data, e.Time);
         }
 
         //Bluetooth BLE NUS connectionStatusChangedイベント発生時の処理
@@ -303,11 +300,9 @@ namespace ElriVel
         }
 
         //USB Receivedイベント発生時の処理
-        private void USBReseived(object sender, USBEventArgs e)
+        private void USBReceived(object sender, USBEventArgs e)
         {
-            byte[] receiveddata = e.Data;
-            string dataRecievedTime = e.Time;
-            DisplayData(receiveddata, dataRecievedTime);
+            DisplayData(e.Data, e.Time);
         }
 
         //USB connectionStatusChangedイベント発生時の処理
@@ -512,7 +507,7 @@ namespace ElriVel
                 // are not duplicated.
                 foreach (string s in USBDevice.getPorts())
                 {
-                    comboBoxComPort.Items.Add(s.ToString());
+                    comboBoxComPort.Items.Add(s);
                 }
 
                 // With DropDownList style, the saved port is shown only if it is among the listed
@@ -751,7 +746,7 @@ namespace ElriVel
         }
 
         //リストビューのちらつきを無くすための対策
-        private void EnableDoubleBufferng(Control control)
+        private void EnableDoubleBuffering(Control control)
         {
             control.GetType().InvokeMember("DoubleBuffered", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.SetProperty, null, control, new object[] { true });
         }
@@ -766,7 +761,7 @@ namespace ElriVel
 
             foreach (string s in USBDevice.getPorts())
             {
-                comboBoxComPort.Items.Add(s.ToString());
+                comboBoxComPort.Items.Add(s);
             }
 
             comboBoxComPort.Text = str;
